@@ -7,11 +7,14 @@ namespace  Galvaza.Shared.List;
 /// <summary>
 /// List contract whose changing operations return the list itself so calls can be chained.
 /// </summary>
-public interface ISharedList<T> : IEnumerable<T>
+public partial interface ISharedList<T> : IEnumerable<T>
 {
     int Count { get; }
     T this[int index] { get; }
 
+    /// <summary>
+    /// Adds an item to the list and notifies observers.
+    /// </summary>
     ISharedList<T> Add(T item);
     ISharedList<T> AddRange(IEnumerable<T> items);
 

@@ -4,7 +4,7 @@ namespace Galvaza.Shared.List
     /// Each call locks on its own; a sequence of calls such as Count then the indexer is not
     /// atomic.
     /// </summary>
-    public class SharedList<T> : ISharedList<T>
+    public partial class SharedList<T> : ISharedList<T>
     {
         private readonly List<T> _items;
         private readonly Lock _lock = new ();
@@ -37,13 +37,6 @@ namespace Galvaza.Shared.List
                 using var l = _lock.EnterScope();
                 return _items[index];
             }
-        }
-        
-        public ISharedList<T> Add(T item)
-        {
-            using var l = _lock.EnterScope();
-            _items.Add(item);
-            return this;
         }
 
         public ISharedList<T> AddRange(IEnumerable<T> items)

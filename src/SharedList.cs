@@ -8,7 +8,7 @@ namespace Galvaza.Shared.List;
 /// Shared list of something to allow for multiple observers and data goofiness
 /// </summary>
 /// <typeparam name="T"></typeparam>
-public interface ISharedList <T>
+public partial interface ISharedList <T>
 {
     /// <summary>
     /// Event that gets thrown when a new item is added to the list.
@@ -16,44 +16,25 @@ public interface ISharedList <T>
     event Action<T>? OnItemAdded;
 
     /// <summary>
-    /// Adds an item to the list and notifies observers.
-    /// </summary>
-    void Add(T item);
-
-    /// <summary>
     /// Gets the current snapshot of the list.
     /// </summary>
     IReadOnlyList<T> Current { get; }
 }
 
-/// <summary>
-/// No locking: concurrent Add calls from several consumers of a singleton can corrupt the list.
-/// </summary>
-public class SharedList<T> : ISharedList<T>
+public partial class SharedList<T> : ISharedList<T>
 {
-    private readonly List<T> _list;
-
-    /// <summary>
-    /// AsReadOnly wraps the live list instead of copying it, so later Adds show through and
-    /// enumerating while another Add runs throws.
-    /// </summary>
-    public IReadOnlyList<T> Current => _list.AsReadOnly();
+    public IReadOnlyList<T> Current => Snapshot();
 
     public event Action<T>? OnItemAdded;
 
-    public void Add(T item)
+    public ISharedList<T> Add(T item)
     {
-        _list.Add(item);
+        using (_lock.EnterScope())
+            _items.Add(item);
         // Handlers run synchronously on the adding thread after the item is stored. A throwing
         // handler leaves the item added and skips later handlers.
         OnItemAdded?.Invoke(item);
-    }
-
-    //============= constructors
-    public SharedList(IEnumerable<T>? initialItems = null)
-    {
-        // The initial items are copied, so later changes to the source sequence are not seen.
-        _list = initialItems?.ToList() ?? [];
+        return this;
     }
 }
 
