@@ -79,7 +79,6 @@ public class SharedListTests
         using var scope2 = provider.CreateScope();
 
         var first = scope1.ServiceProvider.GetRequiredService<ISharedList<int>>();
-        first.Add(1);
 
         Assert.IsType<SharedList<int>>(first);
         Assert.Equal(sameInScope, ReferenceEquals(first, scope1.ServiceProvider.GetRequiredService<ISharedList<int>>()));
