@@ -121,13 +121,13 @@ public static class ChannelListHelpers
         int capacity,
         CancellationToken cancellationToken = default)
     {
-        // The capacity-only overload uses FullMode Wait, so WriteAsync waits while the channel is
-        // full rather than dropping items.
-        var channel = Channel.CreateBounded<T>(capacity);
+        // No reader exists until this returns, so waiting for space would never end. DropWrite
+        // keeps the first capacity items, as ToBoundedChannel does under Wait.
+        var channel = Channel.CreateBounded<T>(new BoundedChannelOptions(capacity) { FullMode = BoundedChannelFullMode.DropWrite });
 
         // WithCancellation hands the token to the source enumerator, so cancellation can stop both
-        // the source and a pending write with OperationCanceledException. In that case the writer
-        // is left uncompleted.
+        // the source and a write with OperationCanceledException. In that case the writer is left
+        // uncompleted.
         await foreach (var item in data.WithCancellation(cancellationToken))
             await channel.Writer.WriteAsync(item, cancellationToken);
 

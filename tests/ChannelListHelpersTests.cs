@@ -37,6 +37,7 @@ public class ChannelListHelpersTests
 
         Assert.Equal([1, 2, 3], await items.ToBoundedChannel(3).Reader.ToListAsync());
         Assert.Equal([3, 4, 5], await items.ToBoundedChannel(3, BoundedChannelFullMode.DropOldest).Reader.ToListAsync());
+        Assert.Equal([1, 2, 3], await (await Async(items).ToBoundedChannelAsync(3).WaitAsync(TimeSpan.FromSeconds(5))).Reader.ToListAsync());
     }
 
     [Fact]

@@ -100,6 +100,8 @@ public class SharedListTests
         s => s.AddSharedChannel<int>(new BoundedChannelOptions(5), ServiceLifetime.Scoped),
         s => s.AddSharedChannel<int>(5, ServiceLifetime.Scoped),
         s => s.AddSharedChannel<int>(capacity: null, ServiceLifetime.Scoped),
+        s => s.AddSharedChannel<int>(5, ServiceLifetime.Transient),
+        s => s.AddSharedChannel<int>(capacity: null, ServiceLifetime.Transient),
     };
 
     [Theory]
@@ -113,6 +115,6 @@ public class SharedListTests
         await writer.WriteRangeAsync([1, 2, 3]);
         writer.CompleteWriter();
 
-        Assert.Equal([1, 2, 3], await scope.ServiceProvider.GetRequiredService<ChannelReader<int>>().ToListAsync());
+        Assert.Equal([1, 2, 3], await scope.ServiceProvider.GetRequiredService<ChannelReader<int>>().ToListAsync(new CancellationTokenSource(5000).Token));
     }
 }
