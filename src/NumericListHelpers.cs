@@ -17,7 +17,7 @@ namespace Galvaza.Shared.List
             }
 
             // An empty sequence averages to 0 rather than throwing.
-            return count == 0 ? 0 : (double)(sum / count);
+            return count == 0 ? 0 : sum / count;
         }
         
         public static IEnumerable<T> Clamped<T>(this IEnumerable<T> numbers, T min, T max)

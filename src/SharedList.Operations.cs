@@ -111,8 +111,7 @@ namespace Galvaza.Shared.List
         {
             // Enumeration walks a copy, so concurrent changes neither throw nor show up in the
             // loop.
-            var snapshot = Snapshot();
-            return snapshot.GetEnumerator();
+            return Snapshot().GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() =>
