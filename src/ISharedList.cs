@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace  Galvaza.Shared.List;
+namespace Galvaza.Shared.List;
 
 /// <summary>
 /// List contract whose changing operations return the list itself so calls can be chained.

@@ -8,7 +8,7 @@ namespace Galvaza.Shared.List;
 /// Shared list of something to allow for multiple observers and data goofiness
 /// </summary>
 /// <typeparam name="T"></typeparam>
-public partial interface ISharedList <T>
+public partial interface ISharedList<T>
 {
     /// <summary>
     /// Event that gets thrown when a new item is added to the list.
