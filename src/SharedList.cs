@@ -56,8 +56,7 @@ public static class GalvazaListServiceCollectionExtensions
 
     public static IServiceCollection AddSharedChannel<T>(this IServiceCollection services, BoundedChannelOptions options, ServiceLifetime lifetime = ServiceLifetime.Singleton)
     {
-        // A transient channel would give reader and writer one each, so it is kept per scope.
-        services.Add(new ServiceDescriptor(typeof(Channel<T>), _ => Channel.CreateBounded<T>(options), lifetime == ServiceLifetime.Transient ? ServiceLifetime.Scoped : lifetime));
+        services.Add(new ServiceDescriptor(typeof(Channel<T>), _ => Channel.CreateBounded<T>(options), ChannelLifetime(lifetime)));
         // Reader and writer resolve the registered Channel<T>, so they share one channel per scope
         // and producers reach consumers.
         services.Add(new ServiceDescriptor(typeof(ChannelReader<T>), sp => sp.GetRequiredService<Channel<T>>().Reader, lifetime));
@@ -76,11 +75,14 @@ public static class GalvazaListServiceCollectionExtensions
         if (capacity.HasValue)
             return services.AddSharedChannel<T>(new BoundedChannelOptions(capacity.Value), lifetime);
 
-        services.Add(new ServiceDescriptor(typeof(Channel<T>), _ => Channel.CreateUnbounded<T>(), lifetime == ServiceLifetime.Transient ? ServiceLifetime.Scoped : lifetime));
+        services.Add(new ServiceDescriptor(typeof(Channel<T>), _ => Channel.CreateUnbounded<T>(), ChannelLifetime(lifetime)));
         services.Add(new ServiceDescriptor(typeof(ChannelReader<T>), sp => sp.GetRequiredService<Channel<T>>().Reader, lifetime));
         services.Add(new ServiceDescriptor(typeof(ChannelWriter<T>), sp => sp.GetRequiredService<Channel<T>>().Writer, lifetime));
 
         return services;
     }
 
+    // A transient channel would give reader and writer one each, so it is kept per scope.
+    private static ServiceLifetime ChannelLifetime(ServiceLifetime lifetime) =>
+        lifetime == ServiceLifetime.Transient ? ServiceLifetime.Scoped : lifetime;
 }
